@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Rim_Asset : MonoBehaviour 
+{
+	public MeshRenderer[] meshes;
+}
