@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
-using SimpleJSON;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class MenuNew : MonoBehaviour {
