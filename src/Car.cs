@@ -825,7 +825,7 @@ public class Car : MonoBehaviour
 
             if (isMine)
             {
-                netview.RPC("SendPlayerInfo", PhotonTargets.Others, PlayerPrefs.GetString("PlayerName"));
+                netview.RPC("SendPlayerInfo", PhotonTargets.Others, ObscuredPrefs.GetString("PlayerName"));
             }
         }
         else
@@ -1918,7 +1918,7 @@ public class Car : MonoBehaviour
                                             PlayerPrefs.GetFloat(gameObject.name + "Radius"), PlayerPrefs.GetFloat(gameObject.name + "Camber"), PlayerPrefs.GetFloat(gameObject.name + "Drop"),
                                             PlayerPrefs.GetInt(gameObject.name + "FrontBumper"), PlayerPrefs.GetInt(gameObject.name + "RearBumper"), PlayerPrefs.GetInt(gameObject.name + "SideSkirts"), PlayerPrefs.GetInt(gameObject.name + "Wing"), PlayerPrefs.GetInt(gameObject.name + "Exhaust"),
                                             PlayerPrefs.GetInt(gameObject.name + "Wheel"), PlayerPrefs.GetString(gameObject.name + "Engine"));
-            netview.RPC("SendPlayerInfo", player, PlayerPrefs.GetString("PlayerName"));
+            netview.RPC("SendPlayerInfo", player, ObscuredPrefs.GetString("PlayerName"));
         }
     }
 

@@ -28,6 +28,10 @@ public class PHP_Manager : MonoBehaviour
 
 	void Start () 
 	{
+		if(ObscuredPrefs.GetString("PlayerHashName") == string.Empty)
+		{
+			ObscuredPrefs.SetString("PlayerHashName", System.Guid.NewGuid().ToString("N"));
+		}
 		hash_str = ObscuredPrefs.GetString("PlayerHashName");
 		player_name = ObscuredPrefs.GetString("PlayerName");
 		refresh_rate = 10;
@@ -97,7 +101,7 @@ public class PHP_Manager : MonoBehaviour
 
 			progress = -1;
 			// Post the URL to the site and create a download object to get the result.
-			data_post = new WWW(post_url);
+			WWW data_post = new WWW(post_url);
 			yield return data_post; // Wait until the download is done
 			
 			if(data_post.error != null) 
@@ -138,7 +142,7 @@ public class PHP_Manager : MonoBehaviour
 
 		progress = -1;
 		// Post the URL to the site and create a download object to get the result.
-		data_post = new WWW(post_url);
+		WWW data_post = new WWW(post_url);
 		yield return data_post; // Wait until the download is done
 		
 		if(data_post.error != null) 
@@ -183,7 +187,7 @@ public class PHP_Manager : MonoBehaviour
 		string post_url = root_url +save_stats_url+ "?hash=" + WWW.EscapeURL(hash) +"&name=" + WWW.EscapeURL(p_name) +"&golds=" + data +"&appkey=" + appkey;
 
 		// Post the URL to the site and create a download object to get the result.
-		data_post = new WWW(post_url);
+		WWW data_post = new WWW(post_url);
 		yield return data_post; // Wait until the download is done
 		
 		if(data_post.error != null) 

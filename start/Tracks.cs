@@ -119,6 +119,10 @@ public static partial class Scenes
 
 		Spawn spawn = Obj("Spawn", null, false).AddComponent<Spawn>();
 		spawn.Cars = Cars();
+		foreach (GameObject car in spawn.Cars)
+		{
+			PhotonNetwork.RegisterPrefab(car.name, car);
+		}
 		spawn.event_mode = eventMode;
 		spawn.Night = eventMode;
 		if (eventMode)

@@ -1,6 +1,7 @@
 // Drives the game as the start does: a data folder of its own, the start's scenes and its typed commands.
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +10,12 @@ using Xunit;
 public static class Play
 {
 	static readonly ScoreServer.ScoreServer server = ScoreServer.ScoreServer.Start();
+
+	// The tests block their thread while the game's web requests complete on the pool.
+	static Play()
+	{
+		ThreadPool.SetMinThreads(16, 16);
+	}
 	public static string Data;
 
 	// A first start on a fresh data folder, with the score server the test names or a shared one.
@@ -44,6 +51,17 @@ public static class Play
 			Console.SetOut(console);
 		}
 		return output.ToString();
+	}
+
+	// Runs frames until the condition holds, giving the score server time to answer.
+	public static void Until(Func<bool> condition)
+	{
+		for (int i = 0; i < 1000 && !condition(); i++)
+		{
+			Engine.Frame();
+			Thread.Sleep(2);
+		}
+		Assert.True(condition());
 	}
 
 	public static T Find<T>() where T : UnityEngine.Object

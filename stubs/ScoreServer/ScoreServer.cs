@@ -6,7 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 
 namespace ScoreServer
 {
@@ -50,18 +50,18 @@ namespace ScoreServer
             }
             ScoreServer server = new ScoreServer(port, file);
             server.listener.Start();
-            Task.Run(server.Loop);
+            new Thread(server.Loop) { IsBackground = true }.Start();
             return server;
         }
 
-        async Task Loop()
+        void Loop()
         {
             while (listener.IsListening)
             {
                 HttpListenerContext context;
                 try
                 {
-                    context = await listener.GetContextAsync();
+                    context = listener.GetContext();
                 }
                 catch (Exception)
                 {
