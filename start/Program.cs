@@ -114,7 +114,10 @@ public static class Program
 		}
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
 		{
-			Console.WriteLine(t.name + ": " + t.text);
+			if (!string.IsNullOrEmpty(t.text))
+			{
+				Console.WriteLine(t.name + ": " + t.text);
+			}
 		}
 	}
 

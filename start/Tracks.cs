@@ -22,7 +22,7 @@ public static partial class Scenes
 		GameObject wall = Obj("wall");
 		wall.tag = "Metallic";
 		wall.AddComponent<BoxCollider>().size = new Vector3(20f, 3f, 1f);
-		Place(wall.transform, 0f, 1.5f, 60f);
+		Place(wall.transform, 0f, 1.5f, 200f);
 
 		Recorded_Drift recorded = Obj("Recorded_Drift").AddComponent<Recorded_Drift>();
 		recorded.position_history = new Vector3[0];
@@ -132,7 +132,7 @@ public static partial class Scenes
 		spawn.gameObject.SetActive(true);
 	}
 
-	// The event's replay bot drives a short recorded circle ahead of the spawn.
+	// The event's replay bot drives a short recorded circle beside the spawn.
 	static void Bot(Recorded_Drift recorded, DriftScore score, GameObject prefab)
 	{
 		int frames = 120;
@@ -143,7 +143,7 @@ public static partial class Scenes
 		for (int i = 0; i < frames; i++)
 		{
 			float a = i * 2f * Mathf.PI / frames;
-			recorded.position_history[i] = new Vector3(20f - 20f * Mathf.Cos(a), 0.6f, 10f + 20f * Mathf.Sin(a));
+			recorded.position_history[i] = new Vector3(26f - 20f * Mathf.Cos(a), 0.6f, 5f + 20f * Mathf.Sin(a));
 			recorded.rotation_history[i] = Quaternion.Euler(0f, a * Mathf.Rad2Deg - 20f, 0f);
 			recorded.throttle_history[i] = 1f;
 			recorded.steering_history[i] = 0.8f;

@@ -80,6 +80,22 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void DriftBankedOnTheTrackIsSavedAndListedInBothTopFives()
+	{
+		Play.Fresh(server.Url);
+		Play.Type("set player_name Alice", "MenuNew.SavePlayerName", "MenuNew.GoTracks", "MenuNew.SelectTrack");
+		Play.Type("hold W 120", "hold W,Space,D 100", "wait 200");
+		int score = ObscuredPrefs.GetInt("HighScore");
+		Assert.True(score > 0);
+		Play.Until(() => Get("/top_scores/" + Hash()) == "Alice," + score);
+		Play.Until(() => Play.Type("show").Contains("top1: 1. Alice - " + score));
+
+		Play.Type("TouchControl.BackToMenu");
+		Play.Until(() => Play.Type("show").Contains("top1: 1. Alice - " + score));
+		Assert.Equal("menu", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void NewHighScoreReplacesTheLowestOnceSixteenAreKept()
 	{
 		for (int i = 0; i < 16; i++)

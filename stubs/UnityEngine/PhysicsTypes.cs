@@ -23,6 +23,11 @@ namespace UnityEngine
         public Vector3 force;
         public Vector3 torque;
 
+        static Rigidbody()
+        {
+            Engine.PhysicsStep = Physics.Step;
+        }
+
         public Vector3 position
         {
             get { return transform.position; }
