@@ -1538,6 +1538,7 @@ public class MenuNew : MonoBehaviour {
 
 				}
 		} else {
+			price = 0;
 			price_text.text = "STOCK";
 			price_gold_text.transform.parent.gameObject.SetActive(false);
 		}

@@ -3,20 +3,7 @@ namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
-        public static string gameId;
-        public static bool isInitialized;
         public static int showCount;
-
-        public static void Initialize(string gameId)
-        {
-            Advertisement.gameId = gameId;
-            isInitialized = true;
-        }
-
-        public static bool IsReady()
-        {
-            return true;
-        }
 
         public static void Show()
         {
