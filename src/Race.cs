@@ -44,7 +44,7 @@ public class Race : MonoBehaviour
 		bot.GetComponent<Car>().gameObject.tag = "Bot";
 		bot.GetComponent<Car>().Cam.gameObject.SetActive(false);
 
-		bot.GetComponent<Car>().SHP = player.GetComponent<Car>().SHP + (int)(Random.Range(1f,2f) * (PlayerPrefs.GetInt("Prize") /100f));
+		bot.GetComponent<Car>().SHP = player.GetComponent<Car>().SHP + (int)(Random.Range(1f,2f) * (PlayerPrefs.GetInt("LastRacePrize") /100f));
 		bot.GetComponent<Car>().SHP -= 5;
 		StartCoroutine(StartRace());
 	}
@@ -76,16 +76,16 @@ public class Race : MonoBehaviour
 	{
 		status.text = "You Win!";
 		yield return new WaitForSeconds(1f);
-		status.text = "+" +PlayerPrefs.GetInt("Prize")+ "$";
+		status.text = "+" +PlayerPrefs.GetInt("LastRacePrize")+ "$";
 		yield return new WaitForSeconds(2f);
-		Application.LoadLevelAsync("garage");
+		Application.LoadLevelAsync("menu");
 	}
 
 	public IEnumerator LoseRace()
 	{
 		status.text = "You Lose!";
 		yield return new WaitForSeconds(2f);
-		Application.LoadLevelAsync("garage");
+		Application.LoadLevelAsync("menu");
 	}
 
 	void FixedUpdate()
@@ -97,7 +97,7 @@ public class Race : MonoBehaviour
 				if(player.transform.position.z > bot.transform.position.z)
 				{
 					Win = true;
-					PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash") + PlayerPrefs.GetInt("Prize"));
+					PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash") + PlayerPrefs.GetInt("LastRacePrize"));
 					StartCoroutine(WinRace());
 				}
 				else

@@ -1,7 +1,7 @@
 // The start: registers the scenes, loads the garage, runs the player loop and reads typed commands,
 // the stand-in for the screen, mouse and keyboard. Settings: DRIFT_DATA (the data folder, read by
-// the engine stand-in) and DRIFT_SCORE_SERVER (the score server's URL; unset, the start runs the
-// stand-in score server on a free loopback port).
+// the engine stand-in), DRIFT_SCORE_SERVER (the score server's URL; unset, the start runs the
+// stand-in score server on a free loopback port) and DRIFT_PLATFORM (the device, e.g. Android).
 using System;
 using System.Globalization;
 using System.IO;
@@ -23,6 +23,11 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		RealTime = true;
+		string platform = Environment.GetEnvironmentVariable("DRIFT_PLATFORM");
+		if (!string.IsNullOrEmpty(platform))
+		{
+			Application.platform = Enum.Parse<RuntimePlatform>(platform);
+		}
 		Boot(Environment.GetEnvironmentVariable("DRIFT_SCORE_SERVER"));
 		string line;
 		while (!Engine.quit && (line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -92,6 +97,11 @@ public static class Program
 					Press(words[0], words.Length > 1 ? line.Trim().Substring(words[0].Length + 1) : null);
 					break;
 			}
+		}
+		catch (TargetInvocationException e)
+		{
+			// A script's exception is printed and the game goes on, as in the engine's loop.
+			Console.WriteLine(e.InnerException);
 		}
 		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
 		{

@@ -92,13 +92,14 @@ public static partial class Scenes
 		Place(checkpoint.transform, 0f, 1f, 30f);
 		Trigger(checkpoint.gameObject, 4f);
 		checkpoint.reward = 150;
-		checkpoint.radiusX = 80;
-		checkpoint.radiusY = 80;
+		// The next checkpoints lie on the street through the spawn, within 25 m of it.
+		checkpoint.radiusX = 0;
+		checkpoint.radiusY = 25;
 		checkpoint.UI_Timer = Label("checkpoint_timer", ui);
 		checkpoint.UI_Reward = Label("checkpoint_reward", ui);
 
 		GameObject cash = CashItem(Obj("cash_item", null, false));
-		Place(cash.transform, 6f, 1f, 15f);
+		Place(cash.transform, 0f, 1f, -6f);
 		cash.SetActive(true);
 		CityItems city = Obj("CityItems", null, false).AddComponent<CityItems>();
 		city.items = new[] { Prefab(CashItem(Obj("cash_item", null, false))) };
@@ -125,6 +126,8 @@ public static partial class Scenes
 		}
 		spawn.event_mode = eventMode;
 		spawn.Night = eventMode;
+		// The event is a snowy night.
+		spawn.Snow = eventMode ? 0.5f : 0f;
 		if (eventMode)
 		{
 			Bot(recorded, score, spawn.Cars[1]);
@@ -132,10 +135,10 @@ public static partial class Scenes
 		spawn.gameObject.SetActive(true);
 	}
 
-	// The event's replay bot drives a short recorded circle beside the spawn.
+	// The event's replay bot drives a recorded loop that sets off beside the spawn, sliding to the left.
 	static void Bot(Recorded_Drift recorded, DriftScore score, GameObject prefab)
 	{
-		int frames = 120;
+		int frames = 240;
 		recorded.position_history = new Vector3[frames];
 		recorded.rotation_history = new Quaternion[frames];
 		recorded.throttle_history = new float[frames];
@@ -143,12 +146,14 @@ public static partial class Scenes
 		for (int i = 0; i < frames; i++)
 		{
 			float a = i * 2f * Mathf.PI / frames;
-			recorded.position_history[i] = new Vector3(26f - 20f * Mathf.Cos(a), 0.6f, 5f + 20f * Mathf.Sin(a));
-			recorded.rotation_history[i] = Quaternion.Euler(0f, a * Mathf.Rad2Deg - 20f, 0f);
+			recorded.position_history[i] = new Vector3(-3.5f - 10f * (1f - Mathf.Cos(a)), 0.6f, 7f + 38f * Mathf.Sin(a));
+			recorded.rotation_history[i] = Quaternion.LookRotation(new Vector3(-10f * Mathf.Sin(a), 0f, 38f * Mathf.Cos(a))) * Quaternion.Euler(0f, -20f, 0f);
 			recorded.throttle_history[i] = 1f;
-			recorded.steering_history[i] = 0.8f;
+			recorded.steering_history[i] = -0.5f;
 		}
 		GameObject bot = Object.Instantiate(prefab, recorded.position_history[0], recorded.rotation_history[0]);
+		// Tagged before the player's car comes, so the scripts that look for the tag Player at Start take the player's.
+		bot.tag = "Bot";
 		bot.GetComponent<Car>().AI = true;
 		score.bot = bot.GetComponent<Car>();
 	}
@@ -157,16 +162,19 @@ public static partial class Scenes
 	{
 		MainCamera().gameObject.AddComponent<CamManager>();
 		Recorded_Drift recorded = Obj("Recorded_Drift").AddComponent<Recorded_Drift>();
-		int frames = 200;
+		// The bot's run, down the middle lane: it waits out the countdown, then speeds up steadily.
+		int frames = 240;
+		int wait = 40;
 		recorded.position_history = new Vector3[frames];
 		recorded.rotation_history = new Quaternion[frames];
 		recorded.throttle_history = new float[frames];
 		recorded.steering_history = new float[frames];
 		for (int i = 0; i < frames; i++)
 		{
-			recorded.position_history[i] = new Vector3(4f, 0.6f, i * i * 0.02f);
+			float run = Mathf.Max(0, i - wait);
+			recorded.position_history[i] = new Vector3(0f, 0.6f, run * run * 0.0129f);
 			recorded.rotation_history[i] = Quaternion.identity;
-			recorded.throttle_history[i] = 1f;
+			recorded.throttle_history[i] = i < wait ? 0f : 1f;
 		}
 
 		Race race = Obj("Race", null, false).AddComponent<Race>();
@@ -174,7 +182,7 @@ public static partial class Scenes
 		race.CarPrefab.GetComponent<Car>().Started = true;
 		race.horn_sound = Sound("horn", race.transform);
 		race.spawns = new[] { Place(Obj("spawn0").transform, -4f, 0.6f, 0f), Place(Obj("spawn1").transform, 4f, 0.6f, 0f) };
-		race.finish = Place(Obj("finish").transform, 0f, 0f, 400f);
+		race.finish = Place(Obj("finish").transform, 0f, 0f, 201f);
 		race.status = Label("status", Obj("Canvas").AddComponent<Canvas>().transform);
 		race.gameObject.SetActive(true);
 	}
