@@ -1,7 +1,6 @@
 // The scenes, built in code as the editor's scene files would hold them: only the placeholder
 // objects that the scripts look up by name or hold in their public fields (blank meshes, sprites and
 // silent clips), with the Inspector values that the scripts need.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -83,13 +82,6 @@ public static partial class Scenes
 		return t;
 	}
 
-	// A prefab: an asset outside the scene, that Instantiate copies into it.
-	public static GameObject Prefab(GameObject built)
-	{
-		Engine.Prefab(built);
-		return built;
-	}
-
 	// The score server's PHP_Manager, as every scene holds it.
 	public static PHP_Manager ScoreManager()
 	{
@@ -127,8 +119,6 @@ public static partial class Scenes
 	}
 
 	// ---------------------------------------------------------------- the cars
-
-	static readonly Dictionary<string, GameObject> cars = new Dictionary<string, GameObject>();
 
 	// The garage's cars in its order: the first is owned from the start, the last is bought with gold only.
 	public static GameObject[] Cars()
@@ -228,13 +218,12 @@ public static partial class Scenes
 		Add<ParticleSystem>("flash", car.Backfire.transform);
 
 		car.rim_asset = RimAsset(name);
-		car.smoke = Prefab(Obj("smoke", null, false));
+		car.smoke = Engine.Prefab(Obj("smoke", null, false));
 		car.smoke.AddComponent<ParticleSystem>();
 		car.crash_fx = CrashFx();
 		car.player_info = PlayerInfo();
 
-		cars[name] = root;
-		return Prefab(root);
+		return Engine.Prefab(root);
 	}
 
 	static Transform Parts(string name, Transform parent, Material material)
@@ -259,7 +248,7 @@ public static partial class Scenes
 			asset.meshes[i].material = new Material(car + "Rim");
 		}
 		Obj("tyre", rims.transform);
-		return Prefab(rims);
+		return Engine.Prefab(rims);
 	}
 
 	static GameObject CrashFx()
@@ -267,7 +256,7 @@ public static partial class Scenes
 		GameObject fx = Obj("crash_fx", null, false);
 		fx.AddComponent<AudioSource>();
 		fx.AddComponent<CrashFX>().sounds = new[] { Clip("crash0", 1f), Clip("crash1", 1f) };
-		return Prefab(fx);
+		return Engine.Prefab(fx);
 	}
 
 	static GameObject PlayerInfo()
@@ -275,7 +264,7 @@ public static partial class Scenes
 		GameObject info = Obj("player_info", null, false);
 		info.AddComponent<player_info>();
 		Add<TextMesh>("name", info.transform);
-		return Prefab(info);
+		return Engine.Prefab(info);
 	}
 
 	// ---------------------------------------------------------------- the garage
@@ -423,7 +412,7 @@ public static partial class Scenes
 		menu.Click_Buy = Sound("Click_Buy", ui);
 		menu.Click_Error = Sound("Click_Error", ui);
 
-		menu.music = Prefab(Obj("music", null, false));
+		menu.music = Engine.Prefab(Obj("music", null, false));
 		menu.music.tag = "Music";
 		menu.music.AddComponent<AudioSource>();
 		menu.music.AddComponent<random_song>().songs = new[] { Clip("song0", 150f), Clip("song1", 180f), Clip("song2", 200f) };

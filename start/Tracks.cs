@@ -102,7 +102,7 @@ public static partial class Scenes
 		Place(cash.transform, 0f, 1f, -6f);
 		cash.SetActive(true);
 		CityItems city = Obj("CityItems", null, false).AddComponent<CityItems>();
-		city.items = new[] { Prefab(CashItem(Obj("cash_item", null, false))) };
+		city.items = new[] { Engine.Prefab(CashItem(Obj("cash_item", null, false))) };
 		for (int i = 0; i < 10; i++)
 		{
 			Place(Obj("point" + i, city.transform).transform, -40f + i * 9f, 1f, -30f);
