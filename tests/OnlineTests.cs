@@ -210,6 +210,9 @@ public class OnlineTests : IDisposable
 		Assert.Equal("Alice", copy.transform.Find("player_info(Clone)/name").GetComponent<TextMesh>().text);
 		Assert.Equal(354f, copy.FL.transform.parent.localEulerAngles.z, 1);
 		Assert.True(Vector3.Distance(copy.transform.position, mine.transform.position) < 1f);
+		mine.GetComponent<Rigidbody>().velocity = mine.transform.right * 6f + mine.transform.forward * 10f;
+		Play.Type("hold Space 5");
+		Assert.True(copy.RR.transform.Find("smoke").GetComponent<ParticleSystem>().emitCount > 0);
 
 		Play.Type("TouchControl.BackToMenu");
 		Assert.False(PhotonNetwork.connected);

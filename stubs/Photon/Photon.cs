@@ -17,11 +17,8 @@ public enum PhotonTargets
 
 public class PhotonPlayer
 {
-    public int ID;
-
     public PhotonPlayer(int id)
     {
-        ID = id;
     }
 }
 

@@ -405,15 +405,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone
-        {
-            get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
     }
 
     // A running coroutine: waits on what it last yielded, and resumes no sooner than the next frame.
@@ -504,14 +495,11 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor,
         OSXPlayer,
         WindowsPlayer,
         WindowsEditor,
         IPhonePlayer,
-        Android,
-        LinuxPlayer,
-        LinuxEditor
+        Android
     }
 
     public static class Application
@@ -568,21 +556,12 @@ namespace UnityEngine
             Console.WriteLine(message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.WriteLine("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.WriteLine("Error: " + message);
         }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f)
         {
         }
     }
@@ -724,23 +703,6 @@ namespace UnityEngine
             Write();
         }
 
-        public static bool HasKey(string key)
-        {
-            return Data.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Data.Remove(key);
-            Write();
-        }
-
-        public static void DeleteAll()
-        {
-            Data.Clear();
-            Write();
-        }
-
         public static void Save()
         {
             Write();
@@ -802,11 +764,6 @@ namespace UnityEngine
         public string text
         {
             get { return done ? Encoding.UTF8.GetString(data) : ""; }
-        }
-
-        public byte[] bytes
-        {
-            get { return done ? data : new byte[0]; }
         }
 
         public static string EscapeURL(string s)

@@ -45,7 +45,6 @@ namespace UnityEngine
             Vector3 v = body.velocity + body.force / body.mass * dt;
             v.y = 0f;
             body.force = Vector3.zero;
-            body.torque = Vector3.zero;
 
             WheelCollider[] wheels = body.GetComponentsInChildren<WheelCollider>();
             float front = float.MinValue;
@@ -75,7 +74,7 @@ namespace UnityEngine
                 float slip = Mathf.Clamp(Slip * (w.motorTorque - Mathf.Sign(speed) * w.brakeTorque) / w.radius / load, -1f, 1f);
                 w.rpm = speed * (1f + slip) / (2f * Mathf.PI * w.radius) * 60f;
                 w.isGrounded = true;
-                w.groundHit = new WheelHit { collider = ground ?? w, normal = Vector3.up, force = load, forwardSlip = slip, sidewaysSlip = side };
+                w.groundHit = new WheelHit { collider = ground ?? w, forwardSlip = slip, sidewaysSlip = side };
                 if (t.InverseTransformPoint(w.transform.position).z > (front + back) / 2f)
                 {
                     steer += (float)System.Math.Tan(w.steerAngle * Mathf.Deg2Rad);
@@ -155,9 +154,8 @@ namespace UnityEngine
                     else
                     {
                         Vector3 point = (low + high) / 2f;
-                        Vector3 relative = (ra == null ? Vector3.zero : ra.velocity) - (rb == null ? Vector3.zero : rb.velocity);
-                        Send(a, "OnCollisionEnter", Hit(a, b, point, -normal, relative));
-                        Send(b, "OnCollisionEnter", Hit(b, a, point, normal, -relative));
+                        Send(a, "OnCollisionEnter", Hit(b, point));
+                        Send(b, "OnCollisionEnter", Hit(a, point));
                     }
                 }
             }
@@ -187,10 +185,10 @@ namespace UnityEngine
             }
         }
 
-        static Collision Hit(Collider self, Collider other, Vector3 point, Vector3 normal, Vector3 relative)
+        static Collision Hit(Collider other, Vector3 point)
         {
-            ContactPoint contact = new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other };
-            return new Collision { collider = other, contacts = new[] { contact }, relativeVelocity = relative };
+            ContactPoint contact = new ContactPoint { point = point };
+            return new Collision { collider = other, contacts = new[] { contact } };
         }
 
         // To the collider's object, and to its Rigidbody's object when that is another.

@@ -5,23 +5,19 @@ namespace UnityEngine
     {
         Force,
         Acceleration,
-        Impulse,
-        VelocityChange
+        Impulse
     }
 
-    // position and rotation are the transform's; AddForce and AddTorque add up in force and torque for the physics step.
+    // position and rotation are the transform's; AddForce adds up in force for the physics step; AddTorque is accepted and not applied.
     public class Rigidbody : Component
     {
         public float mass = 1f;
         public float drag;
         public float angularDrag = 0.05f;
         public bool isKinematic;
-        public bool useGravity = true;
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public Vector3 centerOfMass;
         public Vector3 force;
-        public Vector3 torque;
 
         static Rigidbody()
         {
@@ -50,19 +46,14 @@ namespace UnityEngine
             {
                 this.force += force * mass;
             }
-            else if (mode == ForceMode.Impulse)
-            {
-                velocity += force / mass;
-            }
             else
             {
-                velocity += force;
+                velocity += force / mass;
             }
         }
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
-            this.torque += torque;
         }
     }
 
@@ -80,19 +71,12 @@ namespace UnityEngine
 
     public struct WheelFrictionCurve
     {
-        public float extremumSlip;
-        public float extremumValue;
-        public float asymptoteSlip;
-        public float asymptoteValue;
         public float stiffness;
     }
 
     public struct WheelHit
     {
         public Collider collider;
-        public Vector3 point;
-        public Vector3 normal;
-        public float force;
         public float forwardSlip;
         public float sidewaysSlip;
     }
@@ -101,7 +85,6 @@ namespace UnityEngine
     public class WheelCollider : Collider
     {
         public float radius = 0.5f;
-        public float mass = 20f;
         public float suspensionDistance = 0.3f;
         public float steerAngle;
         public float motorTorque;
@@ -109,8 +92,8 @@ namespace UnityEngine
         public float rpm;
         public bool isGrounded;
         public WheelHit groundHit;
-        public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1f, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1f };
-        public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
+        public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { stiffness = 1f };
+        public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { stiffness = 1f };
 
         public bool GetGroundHit(out WheelHit hit)
         {
@@ -128,25 +111,11 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point;
-        public Vector3 normal;
-        public Collider thisCollider;
-        public Collider otherCollider;
     }
 
     public class Collision
     {
         public Collider collider;
         public ContactPoint[] contacts = new ContactPoint[0];
-        public Vector3 relativeVelocity;
-
-        public GameObject gameObject
-        {
-            get { return collider?.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return collider?.transform; }
-        }
     }
 }

@@ -18,15 +18,6 @@ namespace UnityEngine
             colors["_Color"] = Color.white;
         }
 
-        public Material(Material source)
-        {
-            objectName = source.objectName;
-            colors = new Dictionary<string, Color>(source.colors);
-            floats = new Dictionary<string, float>(source.floats);
-            textures = new Dictionary<string, Texture>(source.textures);
-            offsets = new Dictionary<string, Vector2>(source.offsets);
-        }
-
         public Color color
         {
             get { return GetColor("_Color"); }
@@ -37,12 +28,6 @@ namespace UnityEngine
         {
             get { return GetTexture("_MainTex"); }
             set { SetTexture("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
         }
 
         public void SetColor(string name, Color value)
@@ -58,11 +43,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float value) ? value : 0f;
         }
 
         public void SetTexture(string name, Texture value)
@@ -88,26 +68,17 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width;
-        public int height;
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D()
-        {
-        }
-
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture;
     }
 
     public class Mesh : Object
@@ -120,23 +91,13 @@ namespace UnityEngine
             set { points = (Vector3[])value.Clone(); }
         }
 
-        public int vertexCount
-        {
-            get { return points.Length; }
-        }
-
         public void RecalculateBounds()
-        {
-        }
-
-        public void RecalculateNormals()
         {
         }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         Material[] list = new Material[0];
 
         public Material material
@@ -154,39 +115,17 @@ namespace UnityEngine
             get { return (Material[])list.Clone(); }
             set { list = (Material[])value.Clone(); }
         }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return materials; }
-            set { materials = value; }
-        }
     }
 
     public class MeshRenderer : Renderer
     {
     }
 
-    // As in Unity, mesh gives this filter its own copy on first use (so a dent stays on one car); sharedMesh does not.
+    // As in Unity, mesh gives this filter its own copy on first use (so a dent stays on one car).
     public class MeshFilter : Component
     {
         Mesh shared;
         bool own;
-
-        public Mesh sharedMesh
-        {
-            get { return shared; }
-            set
-            {
-                shared = value;
-                own = false;
-            }
-        }
 
         public Mesh mesh
         {
@@ -218,73 +157,27 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
-        public int fontSize;
     }
 
-    // Emit counts the particles asked for in emitCount.
     public class ParticleSystem : Component
     {
-        public int emitCount;
         public Color startColor = Color.white;
-        public bool enableEmission = true;
-        bool playing;
-
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
+        public int emitCount;
 
         public void Emit(int count)
         {
             emitCount += count;
         }
-
-        public void Play()
-        {
-            playing = true;
-        }
-
-        public void Stop()
-        {
-            playing = false;
-        }
     }
 
-    // Keeps the parameters it is given; state is the last state played.
+    // Keeps the parameters it is given.
     public class Animator : Behaviour
     {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public string state = "";
 
         public void SetFloat(string name, float value)
         {
             parameters[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        }
-
-        public void SetBool(string name, bool value)
-        {
-            parameters[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return parameters.TryGetValue(name, out object v) && v is bool b && b;
-        }
-
-        public void SetTrigger(string name)
-        {
-            parameters[name] = true;
-        }
-
-        public void Play(string stateName)
-        {
-            state = stateName;
         }
 
         internal override void OnCloned()
@@ -296,7 +189,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
 
         // The first enabled camera on an active object tagged MainCamera.
@@ -335,16 +227,14 @@ namespace UnityEngine
         public static float volume = 1f;
     }
 
-    // Plays for the clip's length (for ever when looping or when the clip has no length); playCount counts Play and PlayOneShot.
+    // Plays for the clip's length (for ever when looping or when the clip has no length); playCount counts Play.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
         public float minDistance = 1f;
-        public float maxDistance = 500f;
         public bool loop;
-        public bool mute;
         public int playCount;
         bool playing;
         double startedAt;
@@ -352,12 +242,6 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return playing && (loop || clip is null || clip.length <= 0f || Time.now - startedAt < clip.length); }
-        }
-
-        public float time
-        {
-            get { return playing ? (float)(Time.now - startedAt) : 0f; }
-            set { startedAt = Time.now - value; }
         }
 
         public void Play()
@@ -371,11 +255,6 @@ namespace UnityEngine
         {
             playing = false;
         }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            playCount++;
-        }
     }
 }
 
@@ -383,14 +262,5 @@ namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
     {
-        public Vector3 destination;
-        public float speed = 3.5f;
-        public bool isStopped;
-
-        public bool SetDestination(Vector3 target)
-        {
-            destination = target;
-            return true;
-        }
     }
 }

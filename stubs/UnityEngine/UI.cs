@@ -3,37 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
-
-    public class UnityEvent
-    {
-        readonly List<UnityAction> calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
-        }
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in calls.ToArray())
-            {
-                call();
-            }
-        }
-    }
 
     public class UnityEvent<T0>
     {
@@ -42,16 +12,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
         }
 
         public void Invoke(T0 arg0)
@@ -68,14 +28,11 @@ namespace UnityEngine
 {
     public class Canvas : Behaviour
     {
-        public float scaleFactor = 1f;
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
@@ -96,27 +53,19 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Selectable : MonoBehaviour
     {
-        public bool interactable = true;
     }
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     // Setting value (or the bounds) clamps it and, when it changes, calls onValueChanged with it.
@@ -174,19 +123,14 @@ namespace UnityEngine.UI
         }
     }
 
-    // Setting text calls onValueChanged when it changes; onEndEdit is the player's Enter.
+    // Setting text calls onValueChanged when it changes.
     public class InputField : Selectable
     {
         public class OnChangeEvent : UnityEvent<string>
         {
         }
 
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         string current = "";
 
         public string text
