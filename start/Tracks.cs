@@ -25,10 +25,7 @@ public static partial class Scenes
 		Place(wall.transform, 0f, 1.5f, 200f);
 
 		Recorded_Drift recorded = Obj("Recorded_Drift").AddComponent<Recorded_Drift>();
-		recorded.position_history = new Vector3[0];
-		recorded.rotation_history = new Quaternion[0];
-		recorded.throttle_history = new float[0];
-		recorded.steering_history = new float[0];
+		Allocate(recorded, 0);
 
 		Transform ui = Obj("Canvas").AddComponent<Canvas>().transform;
 
@@ -50,7 +47,6 @@ public static partial class Scenes
 		score.now_score_text = Label("score", scoring);
 		score.combo_text = Label("combo", scoring);
 		score.bonus_text = Label("bonus", scoring);
-		score.bonus_text.gameObject.AddComponent<RectTransform>();
 		score.angle_text = Label("angle", scoring);
 		score.circle0 = Add<RectTransform>("circle0", scoring);
 		score.circle1 = Add<RectTransform>("circle1", scoring);
@@ -139,10 +135,7 @@ public static partial class Scenes
 	static void Bot(Recorded_Drift recorded, DriftScore score, GameObject prefab)
 	{
 		int frames = 240;
-		recorded.position_history = new Vector3[frames];
-		recorded.rotation_history = new Quaternion[frames];
-		recorded.throttle_history = new float[frames];
-		recorded.steering_history = new float[frames];
+		Allocate(recorded, frames);
 		for (int i = 0; i < frames; i++)
 		{
 			float a = i * 2f * Mathf.PI / frames;
@@ -165,10 +158,7 @@ public static partial class Scenes
 		// The bot's run, down the middle lane: it waits out the countdown, then speeds up steadily.
 		int frames = 240;
 		int wait = 40;
-		recorded.position_history = new Vector3[frames];
-		recorded.rotation_history = new Quaternion[frames];
-		recorded.throttle_history = new float[frames];
-		recorded.steering_history = new float[frames];
+		Allocate(recorded, frames);
 		for (int i = 0; i < frames; i++)
 		{
 			float run = Mathf.Max(0, i - wait);
@@ -185,6 +175,15 @@ public static partial class Scenes
 		race.finish = Place(Obj("finish").transform, 0f, 0f, 201f);
 		race.status = Label("status", Obj("Canvas").AddComponent<Canvas>().transform);
 		race.gameObject.SetActive(true);
+	}
+
+	// Room for a recorded path of that many frames.
+	static void Allocate(Recorded_Drift recorded, int frames)
+	{
+		recorded.position_history = new Vector3[frames];
+		recorded.rotation_history = new Quaternion[frames];
+		recorded.throttle_history = new float[frames];
+		recorded.steering_history = new float[frames];
 	}
 
 	static GameObject CashItem(GameObject item)
