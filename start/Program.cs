@@ -90,6 +90,9 @@ public static class Program
 				case "hold":
 					Hold(words[1].Split(','), int.Parse(words[2]));
 					return;
+				case "tilt":
+					Input.acceleration = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), 0f, 0f);
+					break;
 				case "set":
 					Set(words[1], words.Length > 2 ? words[2] : "");
 					break;
@@ -103,7 +106,7 @@ public static class Program
 			// A script's exception is printed and the game goes on, as in the engine's loop.
 			Console.WriteLine(e.InnerException);
 		}
-		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is OverflowException || e is InvalidCastException)
 		{
 			Console.WriteLine("? " + line.Trim() + ": " + e.Message);
 			return;

@@ -300,8 +300,6 @@ public static partial class Scenes
 		{
 			menu.CamTargets[i] = Place(Obj(PartTargets[i], menu.CAM).transform, 4f - i, 1.5f, -6f + i * 0.5f);
 		}
-		menu.targets = new Transform[0];
-		menu.screen_points = new RectTransform[0];
 		menu.part_prices = new[] { 0, 0, 0, 400, 300, 300, 250, 350, 200, 500 };
 		menu.part_prices_gold = new[] { 0, 0, 0, 20, 15, 15, 12, 18, 10, 25 };
 		menu.highligted_color = new Color(1f, 0.8f, 0f);
@@ -338,6 +336,15 @@ public static partial class Scenes
 
 		menu.SelectionModeGroup = Add<CanvasGroup>("Selection", ui);
 		menu.Race_Glow = Add<Image>("race_glow", menu.SelectionModeGroup.transform);
+		// A tag over each part that SelectPart takes, on a point at the car's place named as the part.
+		menu.targets = new Transform[PartTargets.Length - 1];
+		menu.screen_points = new RectTransform[PartTargets.Length - 1];
+		for (int i = 1; i < PartTargets.Length; i++)
+		{
+			menu.targets[i - 1] = Obj(PartTargets[i], menu.Spawn).transform;
+			menu.screen_points[i - 1] = Add<RectTransform>("tag" + i, menu.SelectionModeGroup.transform);
+			Label("tag", menu.screen_points[i - 1]);
+		}
 
 		menu.TuningGroup = Add<CanvasGroup>("Tuning", ui);
 		Transform tuning = menu.TuningGroup.transform;

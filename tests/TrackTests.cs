@@ -93,8 +93,7 @@ public class TrackTests
 
 			Play.Type("TouchControl.BackToMenu", "MenuNew.GoSettings", "MenuNew.SetSteering 1", "MenuNew.GoBack", "MenuNew.GoTracks", "MenuNew.SelectTrack");
 			Assert.True(Play.Find<TouchControl>().Tilt_Controls.activeSelf);
-			Input.acceleration = new Vector3(-0.25f, 0f, 0f);
-			Play.Type("wait 1");
+			Play.Type("tilt -0.25");
 			Assert.Equal(-0.5f, Player.SteerValue);
 			Assert.Null(Engine.lastException);
 		}
