@@ -1046,11 +1046,11 @@ public class Car : MonoBehaviour
             {
                 //========================CAR CAPTURE===============================
 
-                if (Recording)
+                if (Recording && frame < max_frames)
                 {
                     // One frame is captured every 0.05 / quality seconds, counted at 0.02 per
-                    // step. At quality 1 that is about every third physics step, so 5000 frames
-                    // hold about 250 s.
+                    // step. At quality 1 that is every fourth physics step, so 5000 frames
+                    // hold about 400 s; once they are full, capture stops.
                     if (delay_timer < (0.05f / quality))
                     {
 
@@ -2261,7 +2261,7 @@ public class Car : MonoBehaviour
 
                     for (int i = 0; i < points.Length; i++)
                     {
-                        Vector3 target_vertex = transform.position + mesh_offset;
+                        Vector3 target_vertex = transform.TransformPoint(points[i]) + mesh_offset;
                         // The radius for denting grows with impact speed: 2 × Speed / 40, which is
                         // 1 unit at Speed 20.
                         if (Vector3.Distance(target_vertex, col.contacts[0].point) < 2 * Speed / 40)

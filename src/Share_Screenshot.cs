@@ -21,7 +21,11 @@ public class Share_Screenshot : MonoBehaviour
 		Directory.CreateDirectory(Application.persistentDataPath + "/ScreenShots");
 		path = Application.persistentDataPath + "/ScreenShots/temp_screenshot.png";
 		
+		File.Delete(path);
 		Application.CaptureScreenshot(path);
+		// The capture is written after the frame is drawn: the share waits for the new file.
+		while(!File.Exists(path))
+			yield return null;
 
 		StartCoroutine(shareScreenshot(path));
 	}

@@ -139,6 +139,11 @@ public class TrackTests
 		Assert.True(recorded.position_history[10].z > 0f);
 		Assert.Equal(Vector3.zero, recorded.position_history[30]);
 		Assert.Null(Engine.lastException);
+
+		// A capture every fourth step: 20000 more steps fill the 5000 frames, and recording goes on past them.
+		Play.Type("hold R 1", "wait 20100");
+		Assert.NotEqual(Vector3.zero, recorded.position_history[4999]);
+		Assert.Null(Engine.lastException);
 	}
 
 	// 6
@@ -244,13 +249,16 @@ public class TrackTests
 	{
 		ToTrack(0);
 		Vector3[] before = Player.body_mesh.mesh.vertices;
-		Play.Type("hold W 450");
+		Play.Type("hold W 250");
+		Play.Until(() => Play.Find<CrashFX>() != null);
 		CrashFX fx = Play.Find<CrashFX>();
 		Assert.Equal(200f, fx.transform.position.z, 0);
 		AudioSource sound = fx.GetComponent<AudioSource>();
 		Assert.Contains(sound.clip, fx.sounds);
 		Assert.Equal(1, sound.playCount);
 		Assert.True(Player.body_mesh.mesh.vertices[0].magnitude < before[0].magnitude);
+		// The dent is where the front hit the wall: the rear of the body keeps its shape.
+		Assert.Equal(before[2], Player.body_mesh.mesh.vertices[2]);
 		Play.Type("wait 150");
 		Assert.Null(Play.Find<CrashFX>());
 		Assert.Null(Engine.lastException);
@@ -290,9 +298,17 @@ public class TrackTests
 	public void ShareSavesAScreenshotAndHandsTheIntentToAndroid()
 	{
 		ToTrack(0);
-		string printed = Play.Type("Share_Screenshot.takeScreenShotAndShare");
 		string path = Path.Combine(Play.Data, "ScreenShots", "temp_screenshot.png");
-		Assert.True(File.Exists(path));
+		// The capture is written at the end of a frame: the intent goes out only once the file is there.
+		Play.Find<Share_Screenshot>().takeScreenShotAndShare();
+		string printed = "";
+		bool saved = false;
+		for (int i = 0; i < 10 && !printed.Contains("Share intent"); i++)
+		{
+			saved = File.Exists(path);
+			printed = Play.Type("wait 1");
+		}
+		Assert.True(saved);
 		Assert.Contains("Share intent: android.content.Intent setAction(ACTION_SEND)", printed);
 		Assert.Contains("putExtra(EXTRA_STREAM, android.net.Uri.parse(file://" + Play.Data + "/ScreenShots/temp_screenshot.png))", printed);
 		Assert.Contains("putExtra(EXTRA_TEXT, Check this game!Get it for FREE!\n)", printed);

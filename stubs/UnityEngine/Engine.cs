@@ -27,6 +27,9 @@ namespace UnityEngine
         // Run once a frame after FixedUpdate; the physics stand-in sets it.
         public static Action PhysicsStep;
 
+        // Run once, at the end of the frame in which it was added.
+        internal static Action endOfFrame;
+
         // The last exception that a message, coroutine or the physics step threw (each is printed and the loop goes on, as in Unity).
         public static Exception lastException;
 
@@ -60,6 +63,9 @@ namespace UnityEngine
             RunCoroutines();
             Broadcast("LateUpdate");
             RunDestroys();
+            Action drawn = endOfFrame;
+            endOfFrame = null;
+            drawn?.Invoke();
             Time.now += 0.02;
             Time.frameCount++;
         }
@@ -541,11 +547,14 @@ namespace UnityEngine
             Engine.quit = true;
         }
 
-        // Writes a blank 1x1 PNG.
+        // Writes a blank 1x1 PNG at the end of the frame, once the frame is drawn.
         public static void CaptureScreenshot(string filename)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filename)));
-            File.WriteAllBytes(filename, Convert.FromBase64String(BlankPng));
+            Engine.endOfFrame += () =>
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filename)));
+                File.WriteAllBytes(filename, Convert.FromBase64String(BlankPng));
+            };
         }
     }
 
