@@ -40,7 +40,7 @@ public class Dash : MonoBehaviour
 				totaltime_milisec += 0.02f;
 			else
 			{
-				if (totaltime_sec < 60)
+				if (totaltime_sec < 59)
 					totaltime_sec ++;
 				else
 				{
@@ -53,14 +53,14 @@ public class Dash : MonoBehaviour
 		}
 		if (totaltime_sec > 9)
 		{
-			totaltime_text.text = totaltime_min.ToString("F0") + ":" + totaltime_sec.ToString("F0") + ":" + (10 + totaltime_milisec*50).ToString("F0");
+			totaltime_text.text = totaltime_min.ToString("00") + ":" + totaltime_sec.ToString("F0") + ":" + Mathf.Min(totaltime_milisec*100, 99).ToString("00");
 		}
 		else if (totaltime_min > 9)
 		{
-			totaltime_text.text = totaltime_min.ToString("F0") + ":0" + totaltime_sec.ToString("F0") + ":" + (10 + totaltime_milisec*50).ToString("F0");
+			totaltime_text.text = totaltime_min.ToString("F0") + ":0" + totaltime_sec.ToString("F0") + ":" + Mathf.Min(totaltime_milisec*100, 99).ToString("00");
 		}						
 		else
-			totaltime_text.text = "0" + totaltime_min.ToString("F0") + ":0" + totaltime_sec.ToString("F0") + ":" + (10 + totaltime_milisec*50).ToString("F0");
+			totaltime_text.text = "0" + totaltime_min.ToString("F0") + ":0" + totaltime_sec.ToString("F0") + ":" + Mathf.Min(totaltime_milisec*100, 99).ToString("00");
 
 
 	}

@@ -68,12 +68,17 @@ public class DriftScore : MonoBehaviour
 			top5_players[i] = end[i];
 		}
 
+		bool[] named = new bool[php_manager.top_scores_value.Length];
 		for (int i = 0; i < top5_players.Length; i++)
 		{
 			for (int d = 0; d < php_manager.top_scores_value.Length; d++)
 			{
-				if (top5_players[i] == (int)php_manager.top_scores_value[d])
+				if (top5_players[i] == (int)php_manager.top_scores_value[d] && !named[d])
+				{
 					top5_players_names[i] = ((string)php_manager.top_scores_name[d]);
+					named[d] = true;
+					break;
+				}
 			}
 		}
 		

@@ -279,14 +279,17 @@ public class MenuNew : MonoBehaviour {
 			top5_players [i] = sorted [i];
 		}
 
-		//get names
+		//get names, each entry once, so that equal scores keep their own names
+		bool[] named = new bool[php_manager.top_scores_value.Length];
 		for (int i = 0; i < top5_players.Length; i++) {
 
 			for (int j = 0; j < php_manager.top_scores_value.Length; j++) {
 
-				if (top5_players[i] == (int)php_manager.top_scores_value [j]) {
+				if (top5_players[i] == (int)php_manager.top_scores_value [j] && !named [j]) {
 
 					top5_players_names [i] = php_manager.top_scores_name [j];
+					named [j] = true;
+					break;
 
 				}
 
@@ -343,7 +346,7 @@ public class MenuNew : MonoBehaviour {
 
 	public void SavePlayerName(){
 
-		if (p_name.Length > 3) {
+		if (p_name.Length >= 3) {
 			ObscuredPrefs.SetString ("PlayerName", p_name);
 			player_name.gameObject.SetActive (false);
 			MainMenuMode = true;

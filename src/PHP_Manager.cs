@@ -11,6 +11,7 @@ public class PHP_Manager : MonoBehaviour
 
 	WWW data_post;
 	ObscuredFloat progress;
+	bool fetching;
 
 	public ObscuredString root_url;
 	public ObscuredString save_php_url;
@@ -43,7 +44,7 @@ public class PHP_Manager : MonoBehaviour
 		WWW connection = new WWW(root_url);
 		yield return connection;
 
-		if(connection.isDone)
+		if(connection.error == null)
 		{
 			print("Connected!");
 			online = true;
@@ -138,6 +139,7 @@ public class PHP_Manager : MonoBehaviour
 	
 	public IEnumerator GetTopScores()
 	{
+		fetching = true;
 		string post_url = root_url +get_top_php_url;
 
 		progress = -1;
@@ -180,6 +182,7 @@ public class PHP_Manager : MonoBehaviour
 				FindObjectOfType<MenuNew>().ResetHighScores();
 			}
 		}
+		fetching = false;
 	}
 
 	public IEnumerator SaveGolds(string hash ,string data, string p_name)
@@ -245,7 +248,7 @@ public class PHP_Manager : MonoBehaviour
 			{
 				refresh_rate += 0.02f;
 			}
-			else
+			else if(!fetching)
 			{
 				refresh_rate = 0;
 				StartCoroutine(GetTopScores());

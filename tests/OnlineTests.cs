@@ -126,18 +126,16 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void ServerDownPrintsTheErrorAndTheGarageGoesOn()
+	public void ServerDownLeavesTheGameOfflineAndTheGarageGoesOn()
 	{
 		server.Dispose();
 		Play.Fresh(server.Url);
-		Play.Type("wait 30");
-		string printed = Play.Type("wait 500");
-		for (int i = 0; i < 200 && !printed.Contains("There was an error: "); i++)
+		for (int i = 0; i < 200; i++)
 		{
-			System.Threading.Thread.Sleep(5);
-			printed += Play.Type("wait 1");
+			System.Threading.Thread.Sleep(2);
+			Play.Type("wait 1");
 		}
-		Assert.Contains("There was an error: ", printed);
+		Assert.False(Play.Find<PHP_Manager>().online);
 
 		Play.Type("MenuNew.ClaimDayBonus 100");
 		Assert.Equal(1100, PlayerPrefs.GetInt("Cash"));

@@ -46,10 +46,10 @@ public class TrackTests
 	[Fact]
 	public void KeyboardDrivesShiftsBrakesAndReverses()
 	{
-		Assert.Contains("speed: 0\ngear: 1\ntime: 00:00:35", ToTrack(0));
+		Assert.Contains("speed: 0\ngear: 1\ntime: 00:00:50", ToTrack(0));
 		string screen = Play.Type("hold W 150", "show");
 		Assert.Contains("gear: 2", screen);
-		Assert.Contains("time: 00:03:29", screen);
+		Assert.Contains("time: 00:03:38", screen);
 		Assert.True(Player.Speed > 40f);
 
 		Play.Type("hold S 20");
