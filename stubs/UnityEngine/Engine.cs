@@ -65,7 +65,14 @@ namespace UnityEngine
             RunDestroys();
             Action drawn = endOfFrame;
             endOfFrame = null;
-            drawn?.Invoke();
+            try
+            {
+                drawn?.Invoke();
+            }
+            catch (Exception e)
+            {
+                Report(e);
+            }
             Time.now += 0.02;
             Time.frameCount++;
         }
@@ -87,6 +94,7 @@ namespace UnityEngine
             objects.Clear();
             coroutines.Clear();
             doomed.Clear();
+            endOfFrame = null;
             Time.now = 0;
             Time.frameCount = 0;
             Input.Clear();
