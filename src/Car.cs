@@ -769,7 +769,7 @@ public class Car : MonoBehaviour
                 HP = EngineCurves[i];
                 RevEngineSound.clip = EngineSounds[i];
                 RevEngineSound.Play();
-                SHP = (int)EnginePowers[i];
+                SHP = EnginePowers[i];
 
                 // The rev limit and boost come from saved tuning every time an engine is applied.
                 MaxRPM = (int)PlayerPrefs.GetFloat(gameObject.name + "RevLimit");

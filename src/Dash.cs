@@ -19,7 +19,7 @@ public class Dash : MonoBehaviour
 
 	void FixedUpdate ()
 	{
-		speed.text = ((float)(car.Speed * 1.4f)).ToString("F0");
+		speed.text = (car.Speed * 1.4f).ToString("F0");
 		power_band.sizeDelta = new Vector2(power_band.sizeDelta.x, Mathf.Lerp(power_band.sizeDelta.y, 2 + car.ThrottleValue * 29,0.15f));
 		rpm = Mathf.Lerp (rpm, car.RevEngineSound.pitch, 0.15f);
 		rpm_arrow.localEulerAngles = new Vector3 (0,0, 114 - rpm * 170);

@@ -57,7 +57,7 @@ public class DriftScore : MonoBehaviour
 		List<int> data = new List<int>();
 		if (php_manager.top_scores_value.Length > 0)
 			for (int i = 0; i < php_manager.top_scores_value.Length; i++)
-				data.Add((int)php_manager.top_scores_value[i]);
+				data.Add(php_manager.top_scores_value[i]);
 
 		data.Sort();
 		data.Reverse ();
@@ -75,7 +75,7 @@ public class DriftScore : MonoBehaviour
 			{
 				if (top5_players[i] == (int)php_manager.top_scores_value[d] && !named[d])
 				{
-					top5_players_names[i] = ((string)php_manager.top_scores_name[d]);
+					top5_players_names[i] = php_manager.top_scores_name[d];
 					named[d] = true;
 					break;
 				}
@@ -129,7 +129,7 @@ public class DriftScore : MonoBehaviour
 					if (temp_score > ObscuredPrefs.GetInt ("HighScore")) 
 					{
 						ObscuredPrefs.SetInt ("HighScore", temp_score);
-						base.StartCoroutine (FindObjectOfType<PHP_Manager>() .SaveHighScore (ObscuredPrefs.GetString ("PlayerName"), ObscuredPrefs.GetInt ("HighScore").ToString ()));                
+						StartCoroutine (FindObjectOfType<PHP_Manager>() .SaveHighScore (ObscuredPrefs.GetString ("PlayerName"), ObscuredPrefs.GetInt ("HighScore").ToString ()));                
 					}
 					
 					PlayerPrefs.SetInt ("Cash", PlayerPrefs.GetInt ("Cash") + (temp_score/50));

@@ -232,7 +232,7 @@ public class MenuNew : MonoBehaviour {
 		if (car != null) {
 			car_name.text = car.name.Substring(0,car.name.Length-7);
 		}
-		golds = (ObscuredInt)ObscuredPrefs.GetInt ("Gold");
+		golds = ObscuredPrefs.GetInt ("Gold");
 		cash_text.text = PlayerPrefs.GetInt ("Cash").ToString ("F0") + " CR";
 		player_name_text.text = ObscuredPrefs.GetString ("PlayerName");
 		gold_text.text = golds.ToString ("F0") + " GLD";
@@ -264,7 +264,7 @@ public class MenuNew : MonoBehaviour {
 
 			for (int j = 0; j < php_manager.top_scores_value.Length; j++) {
 
-				y.Add ((int)php_manager.top_scores_value [j]);
+				y.Add (php_manager.top_scores_value [j]);
 
 			}
 
@@ -1551,7 +1551,7 @@ public class MenuNew : MonoBehaviour {
 			if (CurrentPartName == "Car") {
 
 				price = car.Price;
-				price_gold = (int)car.Price_Gold;
+				price_gold = car.Price_Gold;
 
 				if (CurrentIndex > 0) {
 

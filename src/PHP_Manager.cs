@@ -229,7 +229,7 @@ public class PHP_Manager : MonoBehaviour
 			}
 			else
 			{
-				StartCoroutine(SaveGolds(ObscuredPrefs.GetString("PlayerHashName"),5.ToString("F0"),ObscuredPrefs.GetString("PlayerName")));
+				StartCoroutine(SaveGolds(ObscuredPrefs.GetString("PlayerHashName"),"5",ObscuredPrefs.GetString("PlayerName")));
 				print("Save Not Found!");
 			}
 		}

@@ -41,7 +41,7 @@ public class Race : MonoBehaviour
 		StartCoroutine(player.GetComponent<Car>().ShiftUp());
 		StartCoroutine(bot.GetComponent<Car>().ShiftUp());
 
-		bot.GetComponent<Car>().gameObject.tag = "Bot";
+		bot.tag = "Bot";
 		bot.GetComponent<Car>().Cam.gameObject.SetActive(false);
 
 		bot.GetComponent<Car>().SHP = player.GetComponent<Car>().SHP + (int)(Random.Range(1f,2f) * (PlayerPrefs.GetInt("LastRacePrize") /100f));
