@@ -54,18 +54,18 @@ public class DriftScore : MonoBehaviour
 		top5_players = new int [Mathf.Clamp(php_manager.top_scores_value.Length, 0,5)];
 		top5_players_names = new string [top5_players.Length];
 		
-		List<int> data = new List<int>();
+		List<int> scores = new List<int>();
 		if (php_manager.top_scores_value.Length > 0)
 			for (int i = 0; i < php_manager.top_scores_value.Length; i++)
-				data.Add(php_manager.top_scores_value[i]);
+				scores.Add(php_manager.top_scores_value[i]);
 
-		data.Sort();
-		data.Reverse ();
-		int[] end = data.ToArray();
+		scores.Sort();
+		scores.Reverse ();
+		int[] sorted = scores.ToArray();
 
 		for (int i = 0; i < top5_players.Length; i++)
 		{
-			top5_players[i] = end[i];
+			top5_players[i] = sorted[i];
 		}
 
 		bool[] named = new bool[php_manager.top_scores_value.Length];

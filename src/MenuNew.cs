@@ -256,7 +256,7 @@ public class MenuNew : MonoBehaviour {
 		top5_players = new int[Mathf.Clamp(php_manager.top_scores_value.Length,0,5)];
 		top5_players_names = new string[top5_players.Length];
 
-		List<int> y = new List<int>();
+		List<int> scores = new List<int>();
 
 
 		if (php_manager.top_scores_value.Length > 0) {
@@ -264,16 +264,16 @@ public class MenuNew : MonoBehaviour {
 
 			for (int j = 0; j < php_manager.top_scores_value.Length; j++) {
 
-				y.Add (php_manager.top_scores_value [j]);
+				scores.Add (php_manager.top_scores_value [j]);
 
 			}
 
 		}
 
-		y.Sort ();
-		y.Reverse ();
+		scores.Sort ();
+		scores.Reverse ();
 
-		int[] sorted = y.ToArray ();
+		int[] sorted = scores.ToArray ();
 
 		for (int i = 0; i < top5_players.Length; i++) {
 			top5_players [i] = sorted [i];

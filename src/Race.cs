@@ -19,20 +19,20 @@ public class Race : MonoBehaviour
 
 	void Awake () 
 	{
-		int r = Random.Range(0,spawns.Length);
+		int player_spawn = Random.Range(0,spawns.Length);
 
-		int e = 0;
-		if(r == 0)
+		int bot_spawn = 0;
+		if(player_spawn == 0)
 		{
-			e = 1;
+			bot_spawn = 1;
 		}
 		else
 		{
-			e = 0;
+			bot_spawn = 0;
 		}
 
-		player = Instantiate(CarPrefab,spawns[r].position,spawns[r].rotation) as GameObject;
-		bot = Instantiate(CarPrefab,spawns[e].position,spawns[e].rotation) as GameObject;
+		player = Instantiate(CarPrefab,spawns[player_spawn].position,spawns[player_spawn].rotation) as GameObject;
+		bot = Instantiate(CarPrefab,spawns[bot_spawn].position,spawns[bot_spawn].rotation) as GameObject;
 
 		player.GetComponent<Car>().WaitMode = true;
 		bot.GetComponent<Car>().WaitMode = true;

@@ -5,7 +5,7 @@ public class WatchVideoButton : MonoBehaviour
 {
 	public Text text;
 	private float timer;
-	private bool combine;
+	private bool watch_video_shown;
 
 	void FixedUpdate()
 	{
@@ -16,9 +16,9 @@ public class WatchVideoButton : MonoBehaviour
 		else
 		{
 			timer = 2f;
-			combine = !combine;
+			watch_video_shown = !watch_video_shown;
 
-			if(combine)
+			if(watch_video_shown)
 			{
 				text.text = "WATCH VIDEO";
 			}
