@@ -793,9 +793,6 @@ public class Car : MonoBehaviour
                 }
 
             }
-            else
-            {
-            }
         }
     }
 
