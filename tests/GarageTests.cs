@@ -2,7 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-// The garage's jobs (issue 3), each typed into the start on a fresh data folder, then the branches they rest on.
+// The garage's jobs, each typed into the start on a fresh data folder, then the branches they rest on.
 public class GarageTests
 {
 	static MenuNew Menu

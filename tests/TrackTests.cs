@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The tracks' jobs (issue 4), each typed into the start on a fresh data folder, then the faults found in the branches they rest on.
+// The tracks' jobs, each typed into the start on a fresh data folder, then the faults found in the branches they rest on.
 public class TrackTests
 {
 	static Car Player
