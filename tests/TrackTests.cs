@@ -140,7 +140,7 @@ public class TrackTests
 		Assert.Equal(Vector3.zero, recorded.position_history[30]);
 		Assert.Null(Engine.lastException);
 
-		// A capture every fourth step: 20000 more steps fill the 5000 frames, and recording goes on past them.
+		// A capture every fourth step: 20000 more steps fill the 5000 frames; Recording stays on past them without an error.
 		Play.Type("hold R 1", "wait 20100");
 		Assert.NotEqual(Vector3.zero, recorded.position_history[4999]);
 		Assert.Null(Engine.lastException);
